@@ -125,13 +125,13 @@ namespace Obvivia.Interfaces.ErrorLog
 		/// <param name="ErrorInfo">Additional error information to combine with the error dialog</param>
 		public static void Show(Exception ex, string ErrorInfo)
 		{
-			// The first call to SignalMessageShowing runs before bInError is set, so a
-			// MessageShowing handler that reports an error is not blocked by the guard.
+			// bInError is set before SignalMessageShowing, so a MessageShowing handler that
+			// reports an error is held off by the guard.
 			if (bInError) return;
 			try
 			{
-				SignalMessageShowing(ex.Message);
 				bInError = true; // Recursion-checking flag
+				SignalMessageShowing(ex.Message);
 				InternalSignalError(ex);
 				ShowErrorForm(ex, ErrorInfo);
 			}
@@ -156,8 +156,8 @@ namespace Obvivia.Interfaces.ErrorLog
 			if (bInError) return;
 			try
 			{
-				SignalMessageShowing(ex.Message);
 				bInError = true; // Recursion-checking flag
+				SignalMessageShowing(ex.Message);
 				InternalSignalError(ex);
 				ShowWarningForm(ex);
 			}
@@ -204,8 +204,8 @@ namespace Obvivia.Interfaces.ErrorLog
 			if (bInError) return;
 			try
 			{
-				SignalMessageShowing(ex.Message);
 				bInError = true;	// Recursion-checking flag
+				SignalMessageShowing(ex.Message);
 				InternalSignalError(ex);
 				ShowTraceForm(ex);
 			}

@@ -27,6 +27,8 @@ namespace Obvivia.Interfaces.ErrorLog
 			{
 				sThreadID = "<no name>";
 			}
+			// A '|' in the name becomes a space, as it would end the thread field of the header.
+			sThreadID = sThreadID.Replace('|', ' ');
 			// For example "<no name> (7)".
 			sThreadID += (" (" + t.ManagedThreadId.ToString() + ")");
 		}
@@ -160,7 +162,8 @@ namespace Obvivia.Interfaces.ErrorLog
 				if (line.StartsWith(LogDelimiter))
 				{
 					line = line.Substring(LogDelimiter.Length);
-					string[] parts = line.Split('|');
+					// The title is the last field and may hold '|' itself.
+					string[] parts = line.Split(new char[] { '|' }, 3);
 
 					// A header without exactly three fields stops parsing, and no later entries
 					// are returned.

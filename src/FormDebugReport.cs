@@ -244,7 +244,8 @@ namespace Obvivia.Interfaces.ErrorLog
 					// Indents the code base under each full name, so each assembly takes two
 					// lines.
 					s.Append("            ");
-					s.Append(asm.CodeBase);
+					// A dynamic assembly has no code base: reading it throws.
+					s.Append(asm.IsDynamic ? string.Empty : asm.CodeBase);
 					s.Append(Environment.NewLine);
 				}
 

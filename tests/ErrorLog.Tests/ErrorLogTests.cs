@@ -106,16 +106,24 @@ namespace Obvivia.Interfaces.ErrorLog.Tests
 		public void InfoLogAppendsEncodedEntriesThatParseReadsBack()
 		{
 			string sFile = NewLog();
-			TextLogEntry entry = new TextLogEntry("job 4", "job 4 details");
+			TextLogEntry entry = new TextLogEntry("job 4 | a pipe", "job 4 details");
 			InfoLog.Current.Log(entry);
-			InfoLog.Current.Log(new TextLogEntry("job 4", "job 4 details"));
+			InfoLog.Current.Log(new TextLogEntry("job 4 | a pipe", "job 4 details"));
 
 			Assert.Equal(entry.Encode() + NL, File.ReadAllText(sFile));
 			EventLogEntry read = Assert.Single(EventLogEntry.Parse(sFile));
 			Assert.Equal(entry.Timestamp, read.Timestamp);
 			Assert.Equal(entry.ThreadID, read.ThreadID);
-			Assert.Equal("Message = job 4", read.Title);
+			Assert.Equal("Message = job 4 | a pipe", read.Title);
 			Assert.Equal("job 4 details", read.Details.Trim());
+
+			Thread thread = new Thread(() => InfoLog.Current.Log(new TextLogEntry("job 4 named thread", string.Empty)));
+			thread.Name = "job|4";
+			thread.Start();
+			thread.Join();
+			read = EventLogEntry.Parse(sFile)[1];
+			Assert.StartsWith("job 4 (", read.ThreadID);
+			Assert.Equal("Message = job 4 named thread", read.Title);
 		}
 
 		[Fact]
@@ -161,7 +169,12 @@ namespace Obvivia.Interfaces.ErrorLog.Tests
 		{
 			string sFile = NewLog(), sShowing = null;
 			int nReports = 0;
-			MessageEventHandler onShowing = delegate(string s) { sShowing = s; };
+			MessageEventHandler onShowing = delegate(string s)
+			{
+				if (sShowing != null) return;	// bounds the recursion that the guard must prevent
+				sShowing = s;
+				ErrorLog.Show(Thrown("job 5 from the handler"));
+			};
 			EventHandler onReport = delegate { nReports++; };
 			ErrorLog.MessageShowing += onShowing;
 			ErrorLog.RequestSendReport += onReport;
