@@ -169,7 +169,7 @@ namespace Obvivia.Interfaces.ErrorLog
 					// are returned.
 					if(parts.Length != 3) break; // malformed entry
 
-					EventLogEntry es = new EventLogEntry(parts);
+					EventLogEntry entry = new EventLogEntry(parts);
 
 					StringBuilder b = new StringBuilder();
 					while (++i < lines.Length)
@@ -184,8 +184,8 @@ namespace Obvivia.Interfaces.ErrorLog
 						b.AppendLine(line);
 					}
 					// The details include the blank lines that Encode writes around them.
-					es.Details = b.ToString();
-					list.Add(es);
+					entry.Details = b.ToString();
+					list.Add(entry);
 				}
 			}
 
